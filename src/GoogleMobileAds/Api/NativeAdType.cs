@@ -1,0 +1,14 @@
+namespace GoogleMobileAds.Api
+{
+
+    /// <summary>
+    /// Native template ad types.
+    /// </summary>
+    public enum NativeAdType
+    {
+        /// <summary>
+        /// Only custom templates are supported.
+        /// </summary>
+        CustomTemplate
+    }
+}
