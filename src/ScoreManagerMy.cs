@@ -204,7 +204,7 @@ public class ScoreManagerMy : MonoBehaviour
         return count;
     }
 
-    static void WriteBoolList(BinaryWriter writer, List<bool> list)
+    internal static void WriteBoolList(BinaryWriter writer, List<bool> list)
     {
         if (list == null) { writer.Write(-1); return; }
         writer.Write(list.Count);
@@ -214,7 +214,7 @@ public class ScoreManagerMy : MonoBehaviour
         }
     }
 
-    static List<bool> ReadBoolList(BinaryReader reader)
+    internal static List<bool> ReadBoolList(BinaryReader reader)
     {
         int count = ReadCount(reader);
         if (count < 0) { return null; }
@@ -226,7 +226,7 @@ public class ScoreManagerMy : MonoBehaviour
         return list;
     }
 
-    static void WriteIntList(BinaryWriter writer, List<int> list)
+    internal static void WriteIntList(BinaryWriter writer, List<int> list)
     {
         if (list == null) { writer.Write(-1); return; }
         writer.Write(list.Count);
@@ -236,7 +236,7 @@ public class ScoreManagerMy : MonoBehaviour
         }
     }
 
-    static List<int> ReadIntList(BinaryReader reader)
+    internal static List<int> ReadIntList(BinaryReader reader)
     {
         int count = ReadCount(reader);
         if (count < 0) { return null; }
@@ -310,12 +310,12 @@ public class ScoreManagerMy : MonoBehaviour
         }
     }
 
-    public void AddTapScore(int levelNumber, int resType, int value)
+    public void AddTapScore(int levelNumber, int resType, int value = 1)
     {
         tapScores[levelNumber][resType] += value;
     }
 
-    public void AddToolScore(int levelNumber, int toolType, int value)
+    public void AddToolScore(int levelNumber, int toolType, int value = 1)
     {
         toolScores[levelNumber][toolType] += value;
     }
