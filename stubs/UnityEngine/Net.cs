@@ -1,5 +1,6 @@
 // Stand-in for the game engine's WWW (UnityEngine.WWW): a real HTTP GET through .NET, finished before the
-// constructor returns (3 s timeout), through the proxy named by http_proxy / HTTP_PROXY when set.
+// constructor returns (3 s timeout), through the proxy named by http_proxy / HTTP_PROXY when set. As in the
+// engine, isDone turns true on a later frame, never in the frame that made the request.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            startFrame = Time.frameCount;
             responseHeaders = new Dictionary<string, string>();
             string proxy = Environment.GetEnvironmentVariable("http_proxy");
             if (string.IsNullOrEmpty(proxy)) { proxy = Environment.GetEnvironmentVariable("HTTP_PROXY"); }
@@ -42,7 +44,8 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone { get { return true; } }
+        readonly int startFrame;
+        public bool isDone { get { return Time.frameCount > startFrame; } }
         public string text { get; } = "";
         public string error { get; }
 
