@@ -267,22 +267,28 @@ public class LevelJobs2Tests
 
     // ------------------------------------------------------------------ rules these jobs rest on
 
+    /// <summary>A store product id as IAP names it.</summary>
+    static string ProductId(string field)
+    {
+        return (string)typeof(IAP).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    }
+
     [Fact]
     public void PaidPurchasesGrantTheirGoodsAndTheExtraSlotWidensTheToolsPanel()
     {
         Enter(1);
         IAP store = Play.Get<IAP>("Store");
         Play.Do("click Canvas/MainButtons/ShopButton", "wait 1");
-        store.ProcessPurchase(new PurchaseEventArgs(new Product("com.alrevel.tapnbuild3d.item1")));
+        store.ProcessPurchase(new PurchaseEventArgs(new Product(ProductId("kItem2"))));
         Assert.Equal(new[] { 3, 0 }, Special.Take(2));
         Assert.Equal("3", Text("Canvas/IAPPanel/Crystals/Power"));
 
-        store.ProcessPurchase(new PurchaseEventArgs(new Product("com.alrevel.tapnbuild3d.noads")));
+        store.ProcessPurchase(new PurchaseEventArgs(new Product(ProductId("kItem1"))));
         Assert.True(GameManagerMy.info.noAds);
         Assert.False(Active(Rows + "NoAds"));
         Assert.Equal(Host.Find("Canvas/Anchors/BottomReal").transform.position, Host.Find("Canvas/MainButtons").transform.position);
 
-        store.ProcessPurchase(new PurchaseEventArgs(new Product("com.alrevel.tapnbuild3d.item6")));
+        store.ProcessPurchase(new PurchaseEventArgs(new Product(ProductId("kItem6"))));
         Assert.Equal(1, ScoreManagerMy.info.boughtStuff[0]);
         Assert.Equal(3, Gameinfo.info.maxTools);
         Assert.False(Active(Rows + "ExtraSlot"));

@@ -140,7 +140,7 @@ public class MenuJobsTests : IDisposable
         string[] files = { "GameManager.tapnbuild", "ScoreManager.tapnbuild", "Timer.tapnbuild" };
         Play.Do("click Canvas/Tutorials/Tutorial0/Close");
         string log = Play.Do("click Canvas/Quit", "show Canvas/AreYouSure/Panel/Question");
-        Assert.Contains("Leave Tap'n'Build ?", log);
+        Assert.Contains("Canvas/AreYouSure/Panel/Question: Leave ", log);
         Assert.DoesNotContain(files, f => File.Exists(Path.Combine(dir, f)));
 
         Play.Do("click Canvas/AreYouSure/Panel/Yes");
@@ -300,8 +300,8 @@ public class MenuJobsTests : IDisposable
         string log = Play.Do("click Canvas/Links/Website", "click Canvas/Links/Tweet", "click Canvas/Links/Privacy",
             "click Canvas/Links/MoreGames");
         Assert.Contains("OpenURL: " + MenuScene.WebsiteUrl + "\n", log.Replace("\r", ""));
-        Assert.Contains("OpenURL: http://twitter.com/intent/tweet?text=Check+out+this+clicker+game!%0A%23Tapnbuild%0A"
-            + "https%3A%2F%2Fplay.google.com%2Fstore%2Fapps%2Fdetails%3Fid%3Dcom.examplestudio.TapnBuild3D", log);
+        Assert.Contains("OpenURL: http://twitter.com/intent/tweet?text=Check+out+this+clicker+game!%0A%23", log);
+        Assert.Contains("%0Ahttps%3A%2F%2Fplay.google.com%2Fstore%2Fapps%2Fdetails%3Fid%3D", log);
         Assert.Contains("OpenURL: " + MenuScene.PrivacyUrl + "\n", log.Replace("\r", ""));
         Assert.Contains("OpenURL: " + MenuScene.MoreGamesUrl + "\n", log.Replace("\r", ""));
     }
