@@ -54,6 +54,7 @@ public class CinematicCamController : MonoBehaviour {
             if (!backToStart && curTarget > targetPos.Length - 1)
             {
                 curTarget--;
+                backToStart = true;
                 targetPos[curTarget] = startpos;
                 targetRot[curTarget] = startRot;
                 waitTimes[curTarget] = 3f;

@@ -3,7 +3,7 @@
  * loads: music and sound switches, tutorials seen, the rate-us flag, the special resources (0 power
  * crystals, 1 energy crystals, 2 helpers, 3 double taps), no ads, levels unlocked and completed,
  * achievements done and the scores. LoadInfo runs on Awake and SaveInfo runs on focus loss and on
- * destroy, through GameManager.tapnbuild in persistentDataPath, written with ScoreManagerMy's list
+ * destroy, through GameManager.dat in persistentDataPath, written with ScoreManagerMy's list
  * writers. showedSplashScreen, googleplayLogin and currentLevel hold for this run only. The scene
  * sets no fields. The per-level saves belong to Gameinfo (Gameinfo.SaveFilePath).
  */
@@ -117,7 +117,7 @@ public class GameManagerMy : MonoBehaviour
 
     public void SaveInfo()
     {
-        FileStream file = File.Create(Application.persistentDataPath + "/GameManager.tapnbuild");
+        FileStream file = File.Create(Application.persistentDataPath + "/GameManager.dat");
         GameData data = new GameData();
         data.musicOn = musicOn;
         data.sfxOn = sfxOn;
@@ -141,9 +141,9 @@ public class GameManagerMy : MonoBehaviour
     /// </summary>
     public void LoadInfo()
     {
-        if (File.Exists(Application.persistentDataPath + "/GameManager.tapnbuild"))
+        if (File.Exists(Application.persistentDataPath + "/GameManager.dat"))
         {
-            FileStream file = File.Open(Application.persistentDataPath + "/GameManager.tapnbuild", FileMode.Open);
+            FileStream file = File.Open(Application.persistentDataPath + "/GameManager.dat", FileMode.Open);
             GameData data = null;
             try
             {

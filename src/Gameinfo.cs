@@ -1,7 +1,7 @@
 /*
  * Holds the state of the level being played as a scene object (not kept across scenes). Awake
  * takes levelNum from GameManagerMy.info.currentLevel and loads that level's save; SaveInfo runs on
- * request, on focus loss and on destroy. Each level has its own file, Level<N>.tapnbuild in
+ * request, on focus loss and on destroy. Each level has its own file, Level<N>.dat in
  * persistentDataPath (SaveFilePath, which GameManagerMy also uses), written with ScoreManagerMy's
  * list writers.
  * Set by the scene: items (tool objects: name, Image, ItemMy), resPrefabs (resource tokens, named
@@ -60,7 +60,7 @@ public class Gameinfo : MonoBehaviour
 
     public static string SaveFilePath(int level)
     {
-        return Application.persistentDataPath + "/Level" + level + ".tapnbuild";
+        return Application.persistentDataPath + "/Level" + level + ".dat";
     }
 
     private void Awake()

@@ -23,6 +23,7 @@ public class MainMenuWeather : MonoBehaviour {
     private float rainDensity;
     private float weatherDifference;
     private float tempFloat;
+    private float startSmokeSize, startFireIntensity;
     private Coroutine WeatherR;
 
 	// Use this for initialization
@@ -30,6 +31,8 @@ public class MainMenuWeather : MonoBehaviour {
         // The season indexes weatherMakers, dirLightCols and the material arrays, so it must be
         // within all their ranges.
         season = (int)ScoreManagerMy.info.boughtStuff[2];
+        startSmokeSize = smokeParticles.main.startSize.constant;
+        startFireIntensity = fireLight.intensity;
 
         CheckSeason();
 	}
@@ -91,13 +94,11 @@ public class MainMenuWeather : MonoBehaviour {
         weatherMakers[season].RainIntensity = rainDensity;
         firePit.localScale = new Vector3(tempFloat, tempFloat, tempFloat);
         ParticleSystem.MainModule main = smokeParticles.main;
-        // Reads the current size and multiplies it, so the shrink builds up with each call.
-        tempFloat = main.startSize.constant;
+        tempFloat = startSmokeSize;
         tempFloat *= weatherDifference;
         main.startSizeMultiplier = tempFloat;
 
-        // Multiplies the light intensity on every call, so it only ever goes down.
-        fireLight.intensity *= weatherDifference;
+        fireLight.intensity = startFireIntensity * weatherDifference;
     }
 
     private void CheckSeason()

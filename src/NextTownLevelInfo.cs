@@ -20,6 +20,7 @@ public class NextTownLevelInfo : MonoBehaviour {
 	/// built.
 	/// </summary>
 	public void ResetPanel(){
+		StopCoroutine ("UpdateValues");
 		for (int i = transform.GetChild (0).childCount - 1; i >= 0; i--) {
 			DestroyImmediate (transform.GetChild (0).GetChild (i).gameObject);
 		}

@@ -71,11 +71,9 @@ public class TimeHandler : MonoBehaviour {
         {
             Destroy(gameObject);
         }
-        // February is fixed at 28, so 29 February has no slot and a visit on that day would index
-        // past the end of the list.
         daysInMonths = new int[12];
         daysInMonths[0] = 31;
-        daysInMonths[1] = 28;
+        daysInMonths[1] = 29;
         daysInMonths[2] = 31;
         daysInMonths[3] = 30;
         daysInMonths[4] = 31;
@@ -240,7 +238,7 @@ public class TimeHandler : MonoBehaviour {
                     daysInARow++;
                     Debug.Log("InRow : January 1");
                 }
-                else if (day == 1 && month > 1 && visitingTimes[month - 2][daysInMonths[month-2] - 1] > 0)
+                else if (day == 1 && month > 1 && visitingTimes[month - 2][DateTime.DaysInMonth(year, month - 1) - 1] > 0)
                 {
                     daysInARow++;
                     Debug.Log("InRow : New Month");
@@ -321,9 +319,15 @@ public class TimeHandler : MonoBehaviour {
             // instead of creating other objects.
             bf.Binder = new GameDataBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/Timer.tapnbuild", FileMode.Open);
-            // Deserialize runs outside the try, so a corrupt file throws here and CheckLists is
-            // skipped.
-            GameData data = (GameData)bf.Deserialize(file);
+            GameData data = null;
+            try
+            {
+                data = (GameData)bf.Deserialize(file);
+            }
+            catch
+            {
+                data = null;
+            }
             file.Close();
             //2 Load File
             try

@@ -113,9 +113,9 @@ public class TownUpgradePanel : MonoBehaviour
         // Puts the scroll position back to what the slider held before the rows changed.
         scrollRect.verticalNormalizedPosition = slider.value;
 
-        // Starts a new polling loop each time CheckPanel finishes; earlier loops are not stopped
-        // here.
-        StartCoroutine(CheckCosts());
+        // Replaces the earlier polling loop; past the last town level there is no cost to poll.
+        if (CheckCostR != null) { StopCoroutine(CheckCostR); }
+        if (Gameinfo.info.currentTownLevel < TownManager.info.maxTownlevel) { CheckCostR = StartCoroutine(CheckCosts()); }
     }
 
     /// <summary>
@@ -127,8 +127,8 @@ public class TownUpgradePanel : MonoBehaviour
         while (true)
         {
             hasRes = 0;
-            // Requires allCosts to hold an entry for the current level; at the max level this
-            // index would be past the end.
+            // CheckPanel starts this loop only below the max level, so allCosts holds an entry for
+            // the current level.
             for (int i = 0; i < allCosts[Gameinfo.info.currentTownLevel][0].Count; i++)
             {
                 if (Gameinfo.info.resAmount[allCosts[Gameinfo.info.currentTownLevel][0][i]] >= allCosts[Gameinfo.info.currentTownLevel][1][i])

@@ -123,7 +123,7 @@ public class UIManager : MonoBehaviour
     {
         for (int a = 0; a < uiPanels.Length; a++) {
 
-            if (a != num && uiPanels[a].gameObject.activeSelf)
+            if (a != num && uiPanels[a].gameObject.activeSelf && !objs.Contains(uiPanels[a].gameObject))
             {
                 uiPanels[a].SetBool("Opened", false);
                 objs.Add(uiPanels[a].gameObject);
@@ -158,6 +158,7 @@ public class UIManager : MonoBehaviour
     public void ClosePanel(int num)
     {
         uiPanels[num].SetBool("Opened", false);
+        if (objs.Contains(uiPanels[num].gameObject)) { return; }
         objs.Add(uiPanels[num].gameObject);
         timers.Add(1f);
         if (ClosingR == null) { ClosingR = StartCoroutine(CloseWithDelay()); }

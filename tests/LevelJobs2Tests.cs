@@ -36,11 +36,11 @@ public class LevelJobs2Tests
         return (float)typeof(UFMController).GetField("curSpeed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(u);
     }
 
-    /// <summary>Upgrades the town one level; waits until the panel queue (which holds the town panel twice) is empty.</summary>
+    /// <summary>Upgrades the town one level; waits until the panel queue is empty.</summary>
     static string UpgradeTown()
     {
         return Play.Do("click Canvas/MainButtons/TownButton", "wait 1",
-            "click Canvas/TownUpgradePanel/Scroll/Rows/TownRow(Clone)/Upgrade", Yes, "wait 4");
+            "click Canvas/TownUpgradePanel/Scroll/Rows/TownRow(Clone)/Upgrade", Yes, "wait 2");
     }
 
     // ------------------------------------------------------------------ jobs

@@ -227,11 +227,10 @@ public class LevelJobsTests
         Assert.Equal("0/3", T("Canvas/Hud/NextTownCost/Rows/NextCostRow(Clone)[0]/Amount"));
 
         G.resAmount = new List<int> { 3, 4, 5, 1 };    // levels 2 and 3 together
+        string log = "";
         for (int level = 2; level <= 3; level++)
         {
-            // wait 4: after an upgrade the closing queue holds the town panel twice (UIManager.OpenPanel
-            // drops one entry), so reopening it sooner gets it closed again.
-            Play.Do("wait 4", "click Canvas/MainButtons/TownButton", "wait 1", "click " + TownRow + "/Upgrade", Yes, "wait 0.3");
+            log += Play.Do("wait 2", "click Canvas/MainButtons/TownButton", "wait 1", "click " + TownRow + "/Upgrade", Yes, "wait 0.3");
             Assert.Equal(level, G.currentTownLevel);
         }
         Assert.Equal(new[] { 0, 1, 2, 3 }, G.itemsUnlocked);
@@ -241,8 +240,9 @@ public class LevelJobsTests
         Assert.True(On("Town/TownLevel3/Mill"));
         Assert.Null(Host.Find("Canvas/Hud/NextTownCost/Rows/NextCostRow(Clone)"));
 
-        Play.Do("wait 16");
+        log += Play.Do("wait 16");
         Assert.True(G.resAmount[1] + G.resAmount[2] > 0, "the mill drops resources");
+        Assert.DoesNotContain("Exception", log); // no cost is polled past the last level
     }
 
     [Fact]

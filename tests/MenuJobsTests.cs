@@ -137,15 +137,15 @@ public class MenuJobsTests : IDisposable
     public void J4_QuitConfirmLeavesAndEveryManagerSaves()
     {
         string dir = Play.Fresh();
-        string[] files = { "GameManager.tapnbuild", "ScoreManager.tapnbuild", "Timer.tapnbuild" };
+        string[] files = { "GameManager", "ScoreManager", "Timer" };
         Play.Do("click Canvas/Tutorials/Tutorial0/Close");
         string log = Play.Do("click Canvas/Quit", "show Canvas/AreYouSure/Panel/Question");
         Assert.Contains("Canvas/AreYouSure/Panel/Question: Leave ", log);
-        Assert.DoesNotContain(files, f => File.Exists(Path.Combine(dir, f)));
+        Assert.DoesNotContain(files, f => Play.SaveFile(dir, f) != null);
 
         Play.Do("click Canvas/AreYouSure/Panel/Yes");
         Assert.True(Engine.HasQuit);
-        Assert.All(files, f => Assert.True(File.Exists(Path.Combine(dir, f)), f));
+        Assert.All(files, f => Assert.True(Play.SaveFile(dir, f) != null, f));
         Play.Restart(dir);
         Assert.Contains(0, GameManagerMy.info.tutorialsSeen);
         Assert.False(Active("Canvas/Tutorials/Tutorial0"));
@@ -263,11 +263,12 @@ public class MenuJobsTests : IDisposable
             seen[i] = rain.RainIntensity;
             Assert.InRange(seen[i], 0f, 0.95f);
             Assert.Equal(0.5f * (1f - seen[i]), fire.localScale.x, 4);
+            // Smoke and light scale from their start values (1), not from the last change.
+            Assert.Equal(1f - seen[i], Play.Get<Light>("FirePit/FireLight").intensity, 4);
+            Assert.Equal(1f - seen[i], Play.Get<ParticleSystem>("FirePit/Smoke").main.startSizeMultiplier, 4);
         }
         Assert.Contains(seen.Skip(1).Zip(seen), p => p.First > p.Second);
         Assert.Contains(seen.Skip(1).Zip(seen), p => p.First < p.Second);
-        Assert.True(Play.Get<Light>("FirePit/FireLight").intensity < 1f);
-        Assert.True(Play.Get<ParticleSystem>("FirePit/Smoke").main.startSizeMultiplier < 1f);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Test helpers: a fresh game through the host in this process, and a local time server.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -44,6 +45,12 @@ public static class Play
             Console.SetOut(console);
         }
         return sb.ToString();
+    }
+
+    /// <summary>The save file in dir whose name before the dot is name; null while there is none.</summary>
+    public static string SaveFile(string dir, string name)
+    {
+        return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileName(f).Split('.')[0] == name);
     }
 
     public static T Get<T>(string path) where T : Component

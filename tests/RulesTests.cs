@@ -70,13 +70,13 @@ public class RulesTests
 
         // A damaged statistics file: fresh lists; the other saves are untouched.
         Play.Do("quit");
-        File.WriteAllText(Path.Combine(dir, "ScoreManager.tapnbuild"), "not a save file at all");
+        File.WriteAllText(Play.SaveFile(dir, "ScoreManager"), "not a save file at all");
         Play.Restart(dir);
         Assert.Equal(50, ScoreManagerMy.info.tapScores.Count);
         Assert.All(ScoreManagerMy.info.tapScores, l => Assert.Empty(l));
         Assert.Equal(50, ScoreManagerMy.info.boughtStuff.Count);
         Assert.False(GameManagerMy.info.musicOn);
-        // (A timer file of other types is refused: TimeHandlerBinder_RefusesForeignType.)
+        // (A damaged timer file falls back: TimeHandlerFile_ForeignTypeOrCutFileFallsBackAndIsRewritten.)
     }
 
     [Fact]
@@ -180,6 +180,9 @@ public class RulesTests
         Play.Do("wait 2");
         float tilt = Quaternion.Angle(r0, tree.rotation);
         Assert.InRange(tilt, 0.5f, 10f);
+        Play.Do("wait 25"); // the tour ends back at the start pose and stays there
+        Assert.Equal(2, Play.Get<CinematicCamController>("Main Camera").curTarget);
+        Assert.True(Vector3.Distance(start, cam.position) < 0.1f);
         Visit(dir, new DateTime(2025, 12, 4, 12, 0, 0, DateTimeKind.Utc)); // the season is read at start
         Assert.Equal("GroundWinter", Host.Find("Ground").GetComponent<MeshRenderer>().material.name);
 
@@ -228,7 +231,7 @@ public class RulesTests
         if (l != null) { foreach (int x in l) { w.Write(x); } }
     }
 
-    /// <summary>ScoreManager.tapnbuild as ScoreManagerMy writes it: each list a count (-1 for null) and its items.</summary>
+    /// <summary>The ScoreManager file as ScoreManagerMy writes it: each list a count (-1 for null) and its items.</summary>
     static byte[] ScoreFile(List<bool> done, List<List<int>> taps, List<List<int>> tools, List<int> bought, int play, int res)
     {
         MemoryStream m = new MemoryStream();
@@ -249,7 +252,7 @@ public class RulesTests
     static void Restart(string dir, string file, byte[] bytes)
     {
         Play.Do("quit");
-        File.WriteAllBytes(Path.Combine(dir, file), bytes);
+        File.WriteAllBytes(Play.SaveFile(dir, file), bytes);
         Play.Restart(dir);
     }
 
@@ -277,7 +280,7 @@ public class RulesTests
         List<int> bought = Enumerable.Repeat(0, 50).ToList();
         bought[6] = 4;
         byte[] good = ScoreFile(Enumerable.Repeat(false, 50).ToList(), taps, Lists(50), bought, 11, 12);
-        Restart(dir, "ScoreManager.tapnbuild", ScoreFile(null, taps, null, bought, 11, 12));
+        Restart(dir, "ScoreManager", ScoreFile(null, taps, null, bought, 11, 12));
         s = ScoreManagerMy.info;
         Assert.Equal(50, s.stuffDone.Count);
         Assert.Equal(50, s.toolScores.Count);
@@ -290,7 +293,7 @@ public class RulesTests
         byte[] shortFile = good.Take(good.Length - 2).ToArray();
         foreach (byte[] bad in new[] { damaged, shortFile })
         {
-            Restart(dir, "ScoreManager.tapnbuild", bad);
+            Restart(dir, "ScoreManager", bad);
             s = ScoreManagerMy.info;
             Assert.Empty(s.tapScores[1]);
             Assert.Equal((0, 0, 0), (s.boughtStuff[6], s.playTime, s.totalResGathered));
@@ -306,20 +309,27 @@ public class RulesTests
     }
 
     [Fact]
-    public void TimeHandlerBinder_RefusesForeignType()
+    public void TimeHandlerFile_ForeignTypeOrCutFileFallsBackAndIsRewritten()
     {
-        string dir = Play.Fresh();
+        string dir = Served(Day, () => Play.Fresh());
         Play.Do("quit");
-        using (FileStream f = File.Create(Path.Combine(dir, "Timer.tapnbuild")))
-        {
+        string timer = Play.SaveFile(dir, "Timer");
+        MemoryStream foreign = new MemoryStream();
 #pragma warning disable SYSLIB0011
-            new BinaryFormatter().Serialize(f, new Intruder());
+        new BinaryFormatter().Serialize(foreign, new Intruder());
 #pragma warning restore SYSLIB0011
+        foreach (byte[] bad in new[] { foreign.ToArray(), File.ReadAllBytes(timer).Take(200).ToArray() })
+        {
+            File.WriteAllBytes(timer, bad);
+            Intruder.Made = false;
+            Served(Day, () => Play.Restart(dir));
+            Assert.False(Intruder.Made);
+            Assert.True(TimeHandler.info.timeIsSet());
+            Assert.Equal(1, TimeHandler.info.visitingTimes[6][13]); // fresh lists, this visit counted
+            Visit(dir, Day.AddDays(1));                              // the fallback was saved and reads back
+            Assert.Equal(2, TimeHandler.info.daysInARow);
+            Play.Do("quit");
         }
-        Intruder.Made = false;
-        Served(Day, () => Play.Restart(dir));
-        Assert.False(Intruder.Made);
-        Assert.True(TimeHandler.info.timeIsSet());
     }
 
     [Fact]
@@ -331,6 +341,7 @@ public class RulesTests
             (2024, 12, 31, 1), (2025, 1, 1, 2),   // over the year's end
             (2025, 1, 31, 1),  (2025, 2, 1, 2),   // a gap starts again; over a month's end
             (2025, 2, 28, 1),  (2025, 3, 1, 2),   // over February's end
+            (2028, 2, 28, 0),  (2028, 2, 29, 2), (2028, 3, 1, 3), // a leap year's 29 February
         };
         string dir = null;
         foreach (var v in visits)
@@ -532,5 +543,10 @@ public class RulesTests
         UIManager.info.ClosePanelsExept(10000);
         Play.Do("wait 1");
         Assert.False(Active(loot));
+
+        // Reopened while the others close: queued once, it is not closed again by a stale entry.
+        Play.Do("click Canvas/MainButtons/TownButton", "wait 0.3", "click Canvas/MainButtons/CraftButton", "wait 0.3",
+            "click Canvas/MainButtons/LootButton", "wait 0.3", "click Canvas/MainButtons/TownButton", "wait 10");
+        Assert.True(Active("Canvas/TownUpgradePanel"));
     }
 }
