@@ -123,12 +123,9 @@ public class UIManager : MonoBehaviour
     {
         for (int a = 0; a < uiPanels.Length; a++) {
 
-            if (a != num && uiPanels[a].gameObject.activeSelf && !objs.Contains(uiPanels[a].gameObject))
+            if (a != num && uiPanels[a].gameObject.activeSelf)
             {
-                uiPanels[a].SetBool("Opened", false);
-                objs.Add(uiPanels[a].gameObject);
-                timers.Add(1f);
-                if (ClosingR == null) { ClosingR = StartCoroutine(CloseWithDelay()); }
+                ClosePanel(a);
             }
         }
     }
