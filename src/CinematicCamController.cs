@@ -60,7 +60,8 @@ public class CinematicCamController : MonoBehaviour {
                 waitTimes[curTarget] = 3f;
             }
 
-            targetQ = Quaternion.Euler(targetRot[curTarget]);
+            if (curTarget < targetRot.Length)
+                targetQ = Quaternion.Euler(targetRot[curTarget]);
         }
 	}
 }

@@ -180,7 +180,7 @@ public class RulesTests
         Play.Do("wait 2");
         float tilt = Quaternion.Angle(r0, tree.rotation);
         Assert.InRange(tilt, 0.5f, 10f);
-        Play.Do("wait 25"); // the tour ends back at the start pose and stays there
+        Assert.DoesNotContain("Exception", Play.Do("wait 25")); // the tour ends back at the start pose and stays there
         Assert.Equal(2, Play.Get<CinematicCamController>("Main Camera").curTarget);
         Assert.True(Vector3.Distance(start, cam.position) < 0.1f);
         Visit(dir, new DateTime(2025, 12, 4, 12, 0, 0, DateTimeKind.Utc)); // the season is read at start
