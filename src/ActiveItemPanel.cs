@@ -87,11 +87,11 @@ public class ActiveItemPanel : MonoBehaviour {
         }
 
         // Refreshes every row's timer label on each pass, e.g. 5400 seconds shows as "01h 30m";
-        // the format uses hours and minutes only.
+        // the format uses hours and minutes only, so a full day shows as "24h 00m".
         for (int i = 0; i < Gameinfo.info.activeTools.Count; i++)
         {
             TimeSpan timeSpan = TimeSpan.FromSeconds(Gameinfo.info.activeToolsTimers[i]);
-            itemHolder.transform.GetChild(i).GetChild(4).GetChild(0).GetComponent<Text>().text = string.Format("{0:D2}h {1:D2}m", timeSpan.Hours, timeSpan.Minutes);
+            itemHolder.transform.GetChild(i).GetChild(4).GetChild(0).GetComponent<Text>().text = string.Format("{0:D2}h {1:D2}m", (int)timeSpan.TotalHours, timeSpan.Minutes);
         }
 
         SetPanelSize();
@@ -184,7 +184,7 @@ public class ActiveItemPanel : MonoBehaviour {
             {
                 item = Gameinfo.info.items[Gameinfo.info.activeTools[i]].GetComponent<ItemMy>();
 
-                if (Gameinfo.info.activeToolsTimers[i] > 84600)
+                if (Gameinfo.info.activeToolsTimers[i] >= 86400)
                 {
                     return;
                 }
@@ -283,12 +283,12 @@ public class ActiveItemPanel : MonoBehaviour {
             defaultTools = 2;
             // Dropping back to two slots sells the first tool when three are active.
             if (Gameinfo.info.activeTools.Count > 2)
-                Sell(0);
+                Sell(Gameinfo.info.activeTools[0]);
 
             Debug.Log("Extra Tool slot Removed");
         }else if( Gameinfo.info.maxTools == 2 && Gameinfo.info.activeTools.Count > 2)
         {
-            Sell(0);
+            Sell(Gameinfo.info.activeTools[0]);
         }
 
     }

@@ -93,8 +93,9 @@ public class AdmobController : MonoBehaviour
         {
             LoadInterAd();
             // When no interstitial is ready, a new one is requested and the coroutine shows it as
-            // soon as it loads, checking every 0.1 s.
-            StartCoroutine(ShowInterAd());
+            // soon as it loads, checking every 0.1 s; it replaces one that is still waiting.
+            StopCoroutine("ShowInterAd");
+            StartCoroutine("ShowInterAd");
         }
 
     }
@@ -102,6 +103,10 @@ public class AdmobController : MonoBehaviour
 
     void LoadInterAd()
     {
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(interstitialAD1);
         AdRequest request = new AdRequest.Builder()
         .AddTestDevice("SIMULATOR")

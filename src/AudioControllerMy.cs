@@ -109,6 +109,10 @@ public class AudioControllerMy : MonoBehaviour {
             }
             FadingOutR = StartCoroutine(FadeOut(audioSources[audioSourcePlaying]));
         }
+        else
+        {
+            audioSources[audioSourcePlaying].Stop();
+        }
         // Flip to the other source; the new clip always goes on the one that was not playing.
         if (audioSourcePlaying == 0)
         {

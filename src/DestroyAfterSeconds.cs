@@ -7,12 +7,16 @@ using UnityEngine;
 public class DestroyAfterSeconds : MonoBehaviour {
 
     /// <summary>
-    /// Starts at 1 second whatever timerMax is, until ResetTimer is called.
+    /// Starts at timerMax, and again each time ResetTimer is called.
     /// </summary>
     private float timer = 1.0f;
     public float timerMax = 1.0f;
     public bool poolObject;
     public int myType = -1;
+
+    void Awake () {
+        timer = timerMax;
+    }
 
     // Update is called once per frame
     void Update () {

@@ -30,6 +30,7 @@ public class Infopanel : MonoBehaviour {
 		infoTXT = transform.GetChild (1).GetComponent<Text> ();
 		infoStrings = new List<string> ();
 		infoTimes = new List<float> ();
+		infoCols = new List<int> ();
 	}
 
 	public void JustShowString(string message){

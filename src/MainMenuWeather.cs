@@ -54,6 +54,12 @@ public class MainMenuWeather : MonoBehaviour {
         }
     }
 
+    // Disabling stops the rain loop, so enabling starts it again.
+    private void OnDisable()
+    {
+        WeatherR = null;
+    }
+
     private IEnumerator SetRain()
     {
         yield return new WaitForFixedUpdate();

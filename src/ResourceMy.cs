@@ -21,12 +21,14 @@ public class ResourceMy : MonoBehaviour
     float scaleDown = 0.4f;
     float endScale = 1f;
     public float startWait = 1f;
+    float waitTime;
     public Vector3 popUp = Vector3.zero;
     Vector3 popupTarget;
     bool poppingUp;
     void Awake()
     {
         startScale = transform.localScale;
+        waitTime = startWait;
     }
 
     // Use this for initialization
@@ -98,11 +100,12 @@ public class ResourceMy : MonoBehaviour
     }
 
     /// <summary>
-    /// Chooses the path again and re-arms the pop-up, because a token taken from the pool may have
-    /// been placed on the other side of x = 0.
+    /// Chooses the path again and re-arms the pop-up and the wait, because a token taken from the
+    /// pool may have been placed on the other side of x = 0.
     /// </summary>
     public void ResetAfterPool()
     {
+        startWait = waitTime;
         if (transform.position.x < 0)
         {
             targets = InventoryManager.info.destinations;

@@ -50,7 +50,7 @@ public class TapRay : MonoBehaviour
 
     void RaycastPos(Vector3 pos)
     {
-        if (IsPointerOverUIObject())
+        if (IsPointerOverUIObject(pos))
         {
             return;
         }
@@ -132,15 +132,14 @@ public class TapRay : MonoBehaviour
     }
 
     /// <summary>
-    /// Reports true when any UI element lies under the first touch's position; the raycast above is
-    /// skipped in that case.
+    /// Reports true when any UI element lies under the handled touch's position; the raycast above
+    /// is skipped in that case.
     /// </summary>
-    bool IsPointerOverUIObject()
+    bool IsPointerOverUIObject(Vector3 pos)
     {
         PointerEventData eventDataCurrentPosition = new PointerEventData(EventSystem.current);
-        Touch fingerTouch = Input.GetTouch(0);
 
-        eventDataCurrentPosition.position = new Vector2(fingerTouch.position.x, fingerTouch.position.y);
+        eventDataCurrentPosition.position = new Vector2(pos.x, pos.y);
         List<RaycastResult> results = new List<RaycastResult>();
 
         EventSystem.current.RaycastAll(eventDataCurrentPosition, results);

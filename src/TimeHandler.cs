@@ -116,9 +116,9 @@ public class TimeHandler : MonoBehaviour {
         settingTime = true;
         internetTime = false;
         // After about five seconds without a response, the device time captured below is used
-        // instead.
+        // instead, in GMT like the Date header.
         float backupTimer = 5;
-        DateTime nuDate = DateTime.Now;
+        DateTime nuDate = DateTime.UtcNow;
         WWW www = new WWW("http://time-source.example/");
         while (!www.isDone)
         {
@@ -254,8 +254,8 @@ public class TimeHandler : MonoBehaviour {
     }
 
     /// <summary>
-    /// Rebuilds empty lists when the save is missing or corrupt; it does not repair partly sized
-    /// lists.
+    /// Rebuilds empty lists when the save is missing or corrupt, and gives February the 29th slot
+    /// that older saves lack; it does not repair other partly sized lists.
     /// </summary>
     void CheckLists()
     {
@@ -272,6 +272,10 @@ public class TimeHandler : MonoBehaviour {
                     visitingTimes[a].Add(0);
                 }
             }
+        }
+        if (visitingTimes[1].Count < daysInMonths[1])
+        {
+            visitingTimes[1].Add(0);
         }
         //check achievements
         if (localAchievements == null || localAchievements.Count < 1)

@@ -50,9 +50,10 @@ public class TutorialManager : MonoBehaviour {
         rayBlock.SetActive(false);
         showing = false;
 
-        if (showBuffer.Count > 0)
+        // Shows the next queued tutorial before removing it; a seen one is dropped and the next
+        // one is tried.
+        while (showBuffer.Count > 0 && !showing)
         {
-            // Shows the next queued tutorial before removing it; a seen one is simply dropped.
             ShowTutorial(showBuffer[0]);
             showBuffer.RemoveAt(0);
         }

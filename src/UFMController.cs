@@ -396,6 +396,7 @@ public class UFMController : MonoBehaviour
         UIManager.info.specialTimers[1].transform.parent.gameObject.SetActive(true);
         UIManager.info.specialTimers[1].text = (resToMineAmount - curTarget).ToString();
         UIManager.info.specialTimers[1].color = cols[0];
+        Remaining10 = false;
         curTarget = 0;
         crashTarget = 0;
         Gameinfo.info.ufmActive = true;

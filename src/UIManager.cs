@@ -162,9 +162,8 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Note that the yield sits inside the for loop, so each frame advances only one entry. With n
-    /// panels queued, each timer ticks about once every n frames, and closing takes longer as the
-    /// queue grows.
+    /// Each frame ticks every queued timer once, so each panel closes about 1 second after it was
+    /// queued.
     /// </summary>
     IEnumerator CloseWithDelay()
     {
@@ -181,8 +180,8 @@ public class UIManager : MonoBehaviour
                     objs.RemoveAt(i);
                     timers.RemoveAt(i);
                 }
-                yield return null;
             }
+            yield return null;
 
         }
         // Cleared so the next close request starts a fresh coroutine.
@@ -518,7 +517,7 @@ public class UIManager : MonoBehaviour
 
         timerFlos[0] = Mathf.Floor(Gameinfo.info.doubleTap / 60);
         timerFlos[1] = Mathf.RoundToInt(Gameinfo.info.doubleTap % 60);
-        specialTimers[0].text = timerFlos[0].ToString("F2") + "." + timerFlos[1].ToString("F2");
+        specialTimers[0].text = timerFlos[0].ToString("00") + "." + timerFlos[1].ToString("00");
 
         if (add > 0 && !GameManagerMy.info.achievementsDone.Contains(18)) { PlayGames.info.AchievementDone(18); }
     }

@@ -236,6 +236,12 @@ public class LevelJobs2Tests
         Assert.False(Active("Canvas/Tutorials/Tutorial2"));
         Assert.False(TutorialManager.info.showing);
         Assert.Single(PlayGamesPlatform.Instance.UnlockedAchievements, id);
+
+        // A tutorial queued again while it shows is dropped when it closes; the next one shows.
+        Play.Do("click Canvas/MainButtons/ToolsButton", "wait 1", "click Canvas/MainButtons/ToolsButton", "wait 2",
+            "click Canvas/MainButtons/ToolsButton", "wait 1", "click Canvas/MainButtons/TownButton", "wait 1",
+            "click Canvas/Tutorials/Tutorial4/OK");
+        Assert.True(Active("Canvas/Tutorials/Tutorial5"));
     }
 
     [Fact]

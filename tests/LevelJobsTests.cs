@@ -202,6 +202,20 @@ public class LevelJobsTests
         Assert.Empty(G.activeToolsTimers);
         Assert.Null(Host.Find(ToolRow));
         Assert.Null(Host.Find("Machines/Holder1/Slot/Sawbot(Clone)"));
+
+        // A timer near the cap goes up to a whole day, shown as 24 hours.
+        Tools(0, 2, 1, 2);
+        G.activeToolsTimers[2] = 85000;
+        GM.specialResources[1] = 1;
+        G.maxTools = 3;
+        Play.Do("click Canvas/MainButtons/ToolsButton", "wait 1", "click " + ToolRow + "[2]/Upgrades/AddTime", "wait 0.3");
+        Assert.Equal(86400, G.activeToolsTimers[2]);
+        Assert.Equal("24h 00m", T(ToolRow + "[2]/Timer/Time"));
+
+        // Back to two slots with three tools, none of them item 0: the first one goes.
+        G.maxTools = 2;
+        Play.Do("wait 0.3");
+        Assert.Equal(new[] { 1, 2 }, G.activeTools);
     }
 
     [Fact]
@@ -259,12 +273,12 @@ public class LevelJobsTests
         for (int i = 0; i < 40; i++)
         {
             Play.Do("wait 0.05");
-            spark |= On("Spark(Clone)");
+            spark |= On("Machines/Holder1/Slot/Sawbot(Clone)/Turret/Spark(Clone)");
             GameObject bolt = Host.Find("Bolt(Clone)");
             if (bolt != null) { zaps = System.Math.Max(zaps, bolt.transform.GetChild(0).GetComponent<DigitalRuby.LightningBolt.LightningBoltScript>().zapCount); }
         }
         Assert.True(machine.eulerAngles != Vector3.zero, "the machine turns to a target");
-        Assert.True(spark, "the turret fires");
+        Assert.True(spark, "the turret fires, its shot under it");
         Assert.True(zaps > 0, "a bolt flies with its lightning");
 
         Play.Do("wait 20");

@@ -269,6 +269,14 @@ public class MenuJobsTests : IDisposable
         }
         Assert.Contains(seen.Skip(1).Zip(seen), p => p.First > p.Second);
         Assert.Contains(seen.Skip(1).Zip(seen), p => p.First < p.Second);
+
+        // Disabled and enabled again, the rain varies again.
+        Host.Find("MenuWeather").SetActive(false);
+        Play.Do("wait 1");
+        Host.Find("MenuWeather").SetActive(true);
+        float before = rain.RainIntensity;
+        Play.Do("wait 1");
+        Assert.NotEqual(before, rain.RainIntensity);
     }
 
     [Fact]

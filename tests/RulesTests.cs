@@ -105,10 +105,15 @@ public class RulesTests
         Visit(dir, Day.AddDays(9));
         Assert.Equal(1, TimeHandler.info.daysInARow);
 
-        Visit(dir, null);
+        // Device time, on a device whose zone is not GMT: read in GMT like the Date header.
+        Environment.SetEnvironmentVariable("TZ", "Pacific/Kiritimati");
+        TimeZoneInfo.ClearCachedData();
+        try { Visit(dir, null); }
+        finally { Environment.SetEnvironmentVariable("TZ", null); TimeZoneInfo.ClearCachedData(); }
         t = TimeHandler.info;
-        DateTime now = DateTime.Now;
+        DateTime now = DateTime.UtcNow;
         Assert.False(t.internetTime);
+        Assert.InRange(t.currentTime, Secs(now) - 10, Secs(now));
         Assert.Equal((now.Day, now.Month, now.Year), (t.day, t.month, t.year));
         Assert.Equal(new[] { 3, 3, 0, 0, 0, 1, 1, 1, 2, 2, 2, 3 }[now.Month - 1], ScoreManagerMy.info.boughtStuff[2]);
         Assert.False(Host.Find("Canvas/AchievementsButton").activeSelf);
@@ -154,6 +159,12 @@ public class RulesTests
         Assert.DoesNotContain("New Song Started", Play.Do("wait 2.05"));
         Assert.Contains("New Song Started", Play.Do("wait 1.05"));
         Assert.True(level.isPlaying);
+
+        // With both fades off, the old track stops as the new one starts.
+        typeof(AudioControllerMy).GetField("fadeDisabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(am, true);
+        am.playNextTimer = 1;
+        Assert.Contains("New Song Started", Play.Do("wait 1.05"));
+        Assert.Same(menu, playing());
     }
 
     [Fact]
@@ -212,6 +223,16 @@ public class RulesTests
         Assert.True(thrower.GetChild(0).localScale.x > 0.5f);
         Play.Do("wait 5");
         Assert.True(thrower == null);
+
+        // An effect that is not pooled lives for its own timerMax.
+        GameObject timed = new GameObject("Timed");
+        timed.SetActive(false);
+        timed.AddComponent<DestroyAfterSeconds>().timerMax = 2f;
+        timed.SetActive(true);
+        Play.Do("wait 1.5");
+        Assert.True(timed != null);
+        Play.Do("wait 1");
+        Assert.True(timed == null);
 
         Play.Do("click Canvas/Hud/StatsButton", "wait 1", "click Canvas/StatsPanel/Resources/Header/Next");
         Assert.True(Active("Canvas/StatsPanel/Tools") && !Active("Canvas/StatsPanel/Resources"));
@@ -351,6 +372,11 @@ public class RulesTests
             else { Visit(dir, date); }
             Assert.True(Math.Max(v.row, 1) == TimeHandler.info.daysInARow, v + ": " + TimeHandler.info.daysInARow);
         }
+
+        // A timer file from before February had 29 slots gets the 29th.
+        TimeHandler.info.visitingTimes[1].RemoveAt(28);
+        Visit(dir, new DateTime(2032, 2, 29, 9, 0, 0, DateTimeKind.Utc));
+        Assert.Equal(1, TimeHandler.info.visitingTimes[1][28]);
     }
 
     /// <summary>Runs frames until the prize panel's close button is interactable; returns each row's amounts as shown.</summary>
@@ -548,5 +574,15 @@ public class RulesTests
         Play.Do("click Canvas/MainButtons/TownButton", "wait 0.3", "click Canvas/MainButtons/CraftButton", "wait 0.3",
             "click Canvas/MainButtons/LootButton", "wait 0.3", "click Canvas/MainButtons/TownButton", "wait 10");
         Assert.True(Active("Canvas/TownUpgradePanel"));
+
+        // Two panels queued in one frame, one of them opened again the frame after the other goes:
+        // the closing goes on.
+        Play.Do("click Canvas/MainButtons/CraftButton", "wait 0.5");
+        UIManager.info.OpenPanel(1);
+        UIManager.info.OpenPanel(1);
+        for (int f = 0; f < 200 && Active(loot); f++) { Frames(1); }
+        string log = Play.Do("click Canvas/MainButtons/CraftButton", "wait 1", "click Canvas/MainButtons/CraftButton", "wait 1.5");
+        Assert.DoesNotContain("Exception", log);
+        Assert.False(Active(craft));
     }
 }

@@ -116,6 +116,8 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Debug.Log("Interstitial ad shown: " + adUnitId);
         }
+
+        public void Destroy() { loaded = false; Debug.Log("Interstitial ad destroyed: " + adUnitId); }
     }
 
     public class BannerView
