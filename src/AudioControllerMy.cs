@@ -87,9 +87,9 @@ public class AudioControllerMy : MonoBehaviour {
         PlayMusic();
     }
 
-    IEnumerator WaitBeforeChange(float delaay)
+    IEnumerator WaitBeforeChange(float delay)
     {
-        yield return new WaitForSeconds(delaay);
+        yield return new WaitForSeconds(delay);
         ChooseMusic(0);
     }
 

@@ -45,14 +45,14 @@ public class PlayGames : MonoBehaviour {
         Debug.Log("Login Process ...");
 		PlayGamesPlatform.Activate ();
 		Social.localUser.Authenticate ((bool success) => {
-			ProcessAuthentiation  (success);
+			ProcessAuthentication  (success);
 		});
 		
 		// Set even when sign-in fails, so OnEnable will not retry it automatically.
 		GameManagerMy.info.googleplayLogin = true;
 	}
 
-	void ProcessAuthentiation(bool success){
+	void ProcessAuthentication(bool success){
 		
 		if (success) {
 			playerAuthenticated = true;

@@ -257,7 +257,7 @@ public class UFMController : MonoBehaviour
                     lightning.ZapLightning(transform.position, target.position);
                 }
 
-                StartCoroutine(ShootTarge());
+                StartCoroutine(ShootTarget());
             }
 
             if (waitAfterShot <= 0)
@@ -295,7 +295,7 @@ public class UFMController : MonoBehaviour
         }
     }
 
-    IEnumerator ShootTarge()
+    IEnumerator ShootTarget()
     {
 
         yield return new WaitForFixedUpdate();

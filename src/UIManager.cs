@@ -30,7 +30,7 @@ public class UIManager : MonoBehaviour
     Coroutine ClosingR;
     int ran, ran2, ran3;
     List<List<int>> prize = new List<List<int>>();
-    List<int> createdMAchines = new List<int>();
+    List<int> createdMachines = new List<int>();
     Coroutine rayBlockR;
     Image rayBlockImg;
 
@@ -194,12 +194,12 @@ public class UIManager : MonoBehaviour
     {
         // The numInGame values of machines already placed. Each one cancels a single matching
         // active tool, so a tool is never instantiated twice.
-        createdMAchines = new List<int>();
+        createdMachines = new List<int>();
         for (int a = 0; a < machineHolders.Length; a++) {
 
             if (machineHolders[a].GetChild(0).childCount > 0) {
 
-                createdMAchines.Add(machineHolders[a].GetChild(0).GetChild(0).GetComponent<TowerShoot>().numInGame);
+                createdMachines.Add(machineHolders[a].GetChild(0).GetChild(0).GetComponent<TowerShoot>().numInGame);
             }
         }
 
@@ -212,7 +212,7 @@ public class UIManager : MonoBehaviour
                 bool skip = false;
                 for (int b = 0; b < machineHolders.Length; b++) {
 
-                    if (createdMAchines.Contains(Gameinfo.info.activeTools[a])) { createdMAchines.Remove(Gameinfo.info.activeTools[a]); skip = true; }
+                    if (createdMachines.Contains(Gameinfo.info.activeTools[a])) { createdMachines.Remove(Gameinfo.info.activeTools[a]); skip = true; }
 
                     if (skip == true) { break; }
 
