@@ -131,7 +131,7 @@ public class AchievementManager : MonoBehaviour {
 		}
 
 		for(int i=objInstantiated; i<prizes.Length; i++) {
-			GameObject obj = Instantiate(objPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject obj = Instantiate(objPrefab, Vector3.zero, Quaternion.identity);
 			obj.transform.SetParent (achievementHolder, false);
 			obj.transform.localScale = Vector3.one;
 

@@ -47,7 +47,7 @@ public class FlareThrower : MonoBehaviour {
         xPos = Random.Range((-boundaries.x) * 0.4f, boundaries.x * 0.4f);
         yPos = Random.Range((-boundaries.y) * 0.4f, boundaries.y * 0.4f);
 
-        GameObject flare = Instantiate(flareEffectPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject flare = Instantiate(flareEffectPrefab, Vector3.zero, Quaternion.identity);
         flare.transform.SetParent(transform, false);
         sca = Random.Range(0.8f, 1.2f);
         flare.transform.localPosition = new Vector2(xPos, yPos);

@@ -146,12 +146,12 @@ public class Infopanel : MonoBehaviour {
 			temp = ObjectPooler.info.GetEffect (type);
 			if (temp == null) {
 				Debug.Log ("Object Was NULL");
-				temp = Instantiate (fX3D [type], pos, Quaternion.Euler(rot)) as GameObject;	
+				temp = Instantiate (fX3D [type], pos, Quaternion.Euler(rot));	
 			}
 			temp.transform.position = pos;
 			temp.transform.rotation = Quaternion.Euler (rot);
 		}  else {
-			temp = Instantiate (fX3D [type], pos, Quaternion.Euler(rot)) as GameObject;	
+			temp = Instantiate (fX3D [type], pos, Quaternion.Euler(rot));	
 		}
 		// Detached so the effect stays in world space and is not carried by a former parent.
 		temp.transform.SetParent (null);
@@ -162,7 +162,7 @@ public class Infopanel : MonoBehaviour {
 	}
 
 	public void CreateFlare(Transform target, int flareAmount, float flareTimer){
-		GameObject temp = Instantiate (flarePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject temp = Instantiate (flarePrefab, Vector3.zero, Quaternion.identity);
 		// Passing false keeps the flare's local layout under the target instead of its world
 		// position.
 		temp.transform.SetParent (target, false);

@@ -30,7 +30,7 @@ public class InventoryPanel : MonoBehaviour {
 				//New Resource that has been unlocked
 				gotResources.Add(Gameinfo.info.resUnlockOrder[i]);
 
-				GameObject temp = Instantiate (resPrefab, Vector3.zero, Quaternion.identity, resHolder) as GameObject;
+				GameObject temp = Instantiate (resPrefab, Vector3.zero, Quaternion.identity, resHolder);
 				temp.transform.localScale = Vector3.one;
 				temp.transform.GetChild (0).GetComponent<Image> ().sprite = Gameinfo.info.resImgs [Gameinfo.info.resUnlockOrder[i]];
 				temp.transform.GetChild (0).GetChild (0).GetComponent<Text> ().text = Gameinfo.info.resPrefabs [Gameinfo.info.resUnlockOrder[i]].name;

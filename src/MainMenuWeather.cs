@@ -30,7 +30,7 @@ public class MainMenuWeather : MonoBehaviour {
 	void Start () {
         // The season indexes weatherMakers, dirLightCols and the material arrays, so it must be
         // within all their ranges.
-        season = (int)ScoreManagerMy.info.boughtStuff[2];
+        season = ScoreManagerMy.info.boughtStuff[2];
         startSmokeSize = smokeParticles.main.startSize.constant;
         startFireIntensity = fireLight.intensity;
 

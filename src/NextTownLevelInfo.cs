@@ -40,7 +40,7 @@ public class NextTownLevelInfo : MonoBehaviour {
 		// positions.
 		for (int i = 0; i < nextCost [0].Count; i++) {
 			Debug.Log ("NextCost : " + nextCost[0][i]);
-			GameObject temp = Instantiate (resPrefab, Vector2.zero, Quaternion.identity) as GameObject;
+			GameObject temp = Instantiate (resPrefab, Vector2.zero, Quaternion.identity);
 			temp.transform.SetParent (transform.GetChild (0), false);
 			temp.transform.localScale = Vector3.one;
 			string inf = Gameinfo.info.resPrefabs[nextCost[0][i]].name;

@@ -63,7 +63,7 @@ public class StatsPanel : MonoBehaviour
             //first panel
             for (int i = 0; i < Gameinfo.info.resPrefabs.Length; i++)
             {
-                GameObject g = Instantiate(statPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject g = Instantiate(statPrefab, Vector3.zero, Quaternion.identity);
                 g.transform.SetParent(transform.GetChild(0).GetChild(1).GetChild(0), false);
                 g.transform.localScale = Vector3.one;
                 g.transform.GetChild(0).GetComponent<Image>().sprite = Gameinfo.info.resImgs[i];
@@ -77,7 +77,7 @@ public class StatsPanel : MonoBehaviour
             //second panel
             for (int i = 0; i < Gameinfo.info.items.Length; i++)
             {
-                GameObject g = Instantiate(statPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject g = Instantiate(statPrefab, Vector3.zero, Quaternion.identity);
                 g.transform.SetParent(transform.GetChild(1).GetChild(1).GetChild(0), false);
                 g.transform.localScale = Vector3.one;
                 g.transform.GetChild(0).GetComponent<Image>().sprite = Gameinfo.info.items[i].GetComponent<Image>().sprite;

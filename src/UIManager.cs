@@ -307,7 +307,7 @@ public class UIManager : MonoBehaviour
                     // remaining run time. For example, with 500 s left and 3600 s away, it is paid
                     // for 500 s.
                     if (Gameinfo.info.activeToolsTimers[a] - secondsPlayed < 0) { time = Gameinfo.info.activeToolsTimers[a]; }
-                    Debug.Log("Going for idle calculation for " + (time) + " Seconds");
+                    Debug.Log("Going for idle calculation for " + time + " Seconds");
 
                     GetIdleResources(Gameinfo.info.activeTools[a], time);
                 }
@@ -343,7 +343,7 @@ public class UIManager : MonoBehaviour
         ItemMy item = Gameinfo.info.items[type].GetComponent<ItemMy>();
         // Integer division: the number of production ticks. For example, 600 s at perSecRate 10
         // gives 60. Fewer than 5 ticks pays nothing, and a perSecRate of 0 would throw.
-        int amount = time / (item.perSecRate);
+        int amount = time / item.perSecRate;
 
         if (amount < 5) {
             return;
@@ -358,7 +358,7 @@ public class UIManager : MonoBehaviour
             ran = Mathf.FloorToInt(UnityEngine.Random.Range(0f, item.yieldResources.Length - 0.01f));
             // Each pass consumes between 1 and about 10% of the ticks. For example, with amount 60
             // each step consumes 1 to 5 ticks, so the loop runs roughly 12 to 60 times.
-            ran2 = Mathf.Clamp(Mathf.FloorToInt(UnityEngine.Random.Range(1f, (amount) * 0.1f)), 1, int.MaxValue);
+            ran2 = Mathf.Clamp(Mathf.FloorToInt(UnityEngine.Random.Range(1f, amount * 0.1f)), 1, int.MaxValue);
             // The units granted are the ticks consumed scaled by power percent, with a minimum of
             // 1. For example, 5 ticks at power 40 gives 2.
             ran3 = Mathf.FloorToInt(Mathf.Clamp(ran2 * (item.power * 0.01f), 1, int.MaxValue));
@@ -374,7 +374,7 @@ public class UIManager : MonoBehaviour
                 prize[1].Add(ran3);
             }
 
-            timePassed += Mathf.FloorToInt(ran2);
+            timePassed += ran2;
             times++;
         }
 

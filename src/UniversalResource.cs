@@ -27,7 +27,7 @@ public class UniversalResource : MonoBehaviour
         noYield = true;
         for (int a = 0; a < Gameinfo.info.activeTools.Count; a++)
         {
-            item = (Gameinfo.info.items[Gameinfo.info.activeTools[a]].GetComponent<ItemMy>());
+            item = Gameinfo.info.items[Gameinfo.info.activeTools[a]].GetComponent<ItemMy>();
             if (item.type == 1 && ran < item.power)
             {
                 noYield = false;
@@ -64,7 +64,7 @@ public class UniversalResource : MonoBehaviour
     public void PickIdle(int type)
     {
         ran = Random.Range(0, 100);
-        item = (Gameinfo.info.items[type].GetComponent<ItemMy>());
+        item = Gameinfo.info.items[type].GetComponent<ItemMy>();
 
         machineCanGather = new List<int>();
         for (int c = 0; c < item.yieldResources.Length; c++) {

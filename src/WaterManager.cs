@@ -41,12 +41,12 @@ public class WaterManager : MonoBehaviour
         noYield = true;
         for (int a = 0; a < Gameinfo.info.activeTools.Count; a++)
         {
-            item = (Gameinfo.info.items[Gameinfo.info.activeTools[a]].GetComponent<ItemMy>());
+            item = Gameinfo.info.items[Gameinfo.info.activeTools[a]].GetComponent<ItemMy>();
             upgradeValue = Gameinfo.info.activeToolsUpgrades[a];
 
             // Buckets (type 2) add their upgrade level to the power chance. activeToolsUpgrades
             // must line up with activeTools.
-            if (item.type == 2 && ran < (item.power + upgradeValue))
+            if (item.type == 2 && ran < item.power + upgradeValue)
             {
                 noYield = false;
 
@@ -76,7 +76,7 @@ public class WaterManager : MonoBehaviour
     {
         targetPos = pos;
         ran = Random.Range(0, 100);
-        item = (Gameinfo.info.items[type].GetComponent<ItemMy>());
+        item = Gameinfo.info.items[type].GetComponent<ItemMy>();
 
         machineCanGather = new List<int>();
         for (int c = 0; c < item.yieldResources.Length; c++) {
