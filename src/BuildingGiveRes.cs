@@ -63,8 +63,6 @@ public class BuildingGiveRes : MonoBehaviour {
         if (ObjectPooler.info.CheckResource(type))
         {
             res = ObjectPooler.info.GetResource(type);
-            ResourceMy rs = res.GetComponent<ResourceMy>();
-            rs = Gameinfo.info.resPrefabs[type].GetComponent<ResourceMy>();
             if (res == null)
             {
                 res = Instantiate(Gameinfo.info.resPrefabs[type], spawnPos.position, Quaternion.identity);

@@ -14,7 +14,7 @@ public class ItemMy : MonoBehaviour {
 	public int[] costAmount;
 	public int[] yieldResources;
 	/// <summary>
-	/// Timer value in what look like seconds, 3600 by default.
+	/// Timer value in seconds, 3600 by default.
 	/// </summary>
 	public int timer = 3600;
 	public GameObject machinePrefab;

@@ -28,7 +28,7 @@ public class MachineAnimController : MonoBehaviour {
 			}
 		}
 
-		GameObject temp = Instantiate (projectilePrefab, projectileHolder.position, projectileHolder.rotation, projectileHolder);
+		Instantiate (projectilePrefab, projectileHolder.position, projectileHolder.rotation, projectileHolder);
 
 		anim.SetTrigger ("Shoot");
 	}
