@@ -1,4 +1,4 @@
-// Cross-scene jobs J29-J32 through the host's scenes, then the rules they rest on (issue 10).
+// Cross-scene jobs J29-J32 through the host's scenes, then the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -11,7 +11,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-public class LevelJobs2Tests
+public class LevelHelpersAdsAndPanelsTests
 {
     const string Yes = "click Canvas/CraftItPanel/Box/Yes";
     const string Rows = "Canvas/IAPPanel/Scroll/Rows/";
